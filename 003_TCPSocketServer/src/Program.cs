@@ -32,7 +32,7 @@ namespace TCPSocketServer
                         {
                             case "exit":
                                 listener.Stop();
-                                break;
+                                return;
                             case "?":
                                 writer.WriteLine("TCPSocketServer 1.0");
                                 break;

@@ -65,7 +65,7 @@ namespace TestTCPServer
                     // Get characters
                     int available = _clientSocket.Available;
                     bytesrecv = _clientSocket.Receive(byterecv, (available < byterecv.Length) ? available : byterecv.Length, SocketFlags.None);
-                    recvstr += new string(Encoding.UTF8.GetChars(byterecv));
+                    recvstr += new string(Encoding.UTF8.GetChars(byterecv, 0, bytesrecv));
 
                     // A command never exceeds the receive buffer; stop reading oversized input.
                     if (recvstr.Length > byterecv.Length) break;
