@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Net;
 using System.Net.Http;
@@ -12,7 +13,7 @@ namespace Tests
 
         private static HttpClient Http()
         {
-            return new HttpClient(new HttpClientHandler { UseProxy = false });
+            return new HttpClient(new HttpClientHandler { UseProxy = false }) { Timeout = TimeSpan.FromSeconds(10) };
         }
 
         [Fact]
@@ -25,6 +26,7 @@ namespace Tests
                 Assert.Equal(HttpStatusCode.OK, page.StatusCode);
                 Assert.Equal("text/html", page.Content.Headers.ContentType.MediaType);
                 Assert.Contains("Qui la temperatura &#232; di 23.50&#186;C", await page.Content.ReadAsStringAsync());
+                Assert.Empty(await http.GetStringAsync("http://127.0.0.1:8080/other"));
             }
             using (Child.Server("DemoWebServer", 8080, environment => environment.Remove("TSC2046_TEMPERATURE")))
             using (HttpClient http = Http())

@@ -41,6 +41,7 @@ namespace DemoWebServer
                             st.Write(body);
                         }
                     }
+                    context.Close();
                 }
                 catch (Exception)
                 {
